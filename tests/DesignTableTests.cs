@@ -53,6 +53,30 @@ namespace IXRANEX.Managed.DAFUL.DOE.Tests
         }
 
         [Fact]
+        public void PlackettBurmanBuildsTheCyclicTwoLevelTable()
+        {
+            List<int>[] columns = Columns(DOEType.Placket_Burman, 5, 2, out int run);
+
+            Assert.Equal(8, run);
+            Assert.Equal("1 1 1 -1 1 / -1 1 1 1 -1 / -1 -1 1 1 1 / 1 -1 -1 1 1 / -1 1 -1 -1 1 / 1 -1 1 -1 -1 / 1 1 -1 1 -1 / -1 -1 -1 -1 -1",
+                Rows(columns));
+        }
+
+        [Fact]
+        public void PlackettBurmanTakesTheSmallestRunCountWithAPrimeGenerator()
+        {
+            for (int nParams = 1; nParams <= 48; nParams++)
+            {
+                int expected = nParams <= 3 ? 4 : nParams < 8 ? 8 : nParams < 12 ? 12 : nParams < 20 ? 20
+                    : nParams < 24 ? 24 : nParams < 32 ? 32 : nParams < 44 ? 44 : nParams < 48 ? 48 : 60;
+                List<int>[] columns = Columns(DOEType.Placket_Burman, nParams, 2, out int run);
+
+                Assert.Equal(expected, run);
+                AssertBalancedAndOrthogonal(columns, run);
+            }
+        }
+
+        [Fact]
         public void FullFactorialVariesTheFirstParameterFastest()
         {
             List<int>[] columns = Columns(DOEType.Full_Factorial, 2, 3, out int run);

@@ -92,28 +92,28 @@ namespace IXRANEX.Managed.DAFUL.DOE
         private static void DOE0A(ref int IFLG, int nRUNs, int nCols, int nDPs)
         {
             int i, j, k;
-            int[] lHord = new int[nDPs];
+            int[] lHord = new int[nCols];
             lHord[0] = 1;
-            for (i = 1; i < nDPs; i++)
+            for (i = 1; i < nCols; i++)
             {
                 lHord[i] = -1;
             }
-            for (i = 0; i < nDPs - 1; i++)
+            for (i = 0; i < nCols - 1; i++)
             {
-                k = (int)(Math.Pow(i, 2.0)) % nDPs;
-                lHord[k + 1] = 1;
+                k = (int)(Math.Pow(i, 2.0)) % nCols;
+                lHord[k] = 1;
             }
             j = 0;
-            for (i = 0; i < nDPs; i++)
+            for (i = 0; i < nCols; i++)
             {
                 if (lHord[i] == 1)
                 {
                     j++;
                 }
             }
-            if (j < (nDPs / 2)) return;
+            if (j < (nCols / 2)) return;
             IFLG = 1;
-            for (i = 0; i < nDPs; i++)
+            for (i = 0; i < nCols; i++)
             {
                 lHord[i] = 0;
             }
