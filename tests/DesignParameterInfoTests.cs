@@ -88,19 +88,19 @@ namespace IXRANEX.Managed.DAFUL.DOE.Tests
         public void AChangedTargetMovesTheBoundsAroundItAndTheCaseValuesWithThem()
         {
             DesignPoint point = Point(20);
-            DesignParameterInfo dp = Linked(point, 0, 1, -1, 0, 1);
-            new DOESimulationAttribute { _Level = 3 }.DesignParameters = new[] { dp };
+            DesignParameterInfo dp = Linked(point, 0, 1, -2, -1, 0, 1, 2);
+            new DOESimulationAttribute { _Level = 5 }.DesignParameters = new[] { dp };
 
             dp.LinkRequestUpdate(point, new LinkEventArgs(NotifyReason.GeometryChanged));
-            AssertValues(new double[] { 18, 20, 22 }, dp);
+            AssertValues(new double[] { 18, 19, 20, 21, 22 }, dp);
 
             point.Point = new PointExpression(-20, 0, 0);
             dp.LinkRequestUpdate(point, new LinkEventArgs(NotifyReason.ValueChange));
-            AssertValues(new double[] { -22, -20, -18 }, dp);
+            AssertValues(new double[] { -22, -21, -20, -19, -18 }, dp);
 
             point.Point = new PointExpression(0, 0, 0);
             dp.LinkRequestUpdate(point, new LinkEventArgs(NotifyReason.ParameterChanged));
-            AssertValues(new double[] { -1, 0, 1 }, dp);
+            AssertValues(new double[] { -1, -0.5, 0, 0.5, 1 }, dp);
         }
 
         [Fact]
