@@ -5,39 +5,39 @@ namespace IXRANEX.Managed.DAFUL.DOE
 {
     public class DesignArrayMaker
     {
-        public static bool GenerateDesignArray(int iMethod, int nLevels, int nDPS, ref int nRuns, ref ArrayList ArraryTable)
+        public static bool GenerateDesignArray(int iMethod, int nLevels, int nDPS, ref int nRuns, ref ArrayList ArrayTable)
         {
             try
             {
                 int[] lICOM = new int[30];
-                int nWOrk = 1000000;
+                int nWork = 1000000;
                 int nSize = GetDesignArraySize(iMethod, nLevels, nDPS, ref lICOM[1], ref lICOM[2]);
                 int[] nTable = new int[nSize];
 
-                DOE02(ref lICOM, nWOrk);
+                DOE02(ref lICOM, nWork);
 
                 if (iMethod == 0)
                 {
-                    PLACKETT_BURMAN_2LEVEL(nTable, lICOM[1], lICOM[2], nDPS, ref ArraryTable);
+                    PLACKETT_BURMAN_2LEVEL(nTable, lICOM[1], lICOM[2], nDPS, ref ArrayTable);
                     nRuns = lICOM[1];                    
                 }
                 else if (iMethod == 1)
                 {
-                    FULL_FACTORIAL(nTable, lICOM[1], lICOM[2], nDPS, nLevels, ref ArraryTable);
+                    FULL_FACTORIAL(nTable, lICOM[1], lICOM[2], nDPS, nLevels, ref ArrayTable);
                     nRuns = lICOM[1];
                 }
                 else if (iMethod == 2)
                 {
-                    PARAMETER_STUDY(nTable, lICOM[1], lICOM[2], nDPS, nLevels, ref ArraryTable);
+                    PARAMETER_STUDY(nTable, lICOM[1], lICOM[2], nDPS, nLevels, ref ArrayTable);
                     nRuns = lICOM[1];
                 }
                 else if (iMethod == 3)
                 {
-                    TaguchiDesign.TAGUCHI_2LEVEL(ref nRuns, nDPS, ref ArraryTable);
+                    TaguchiDesign.TAGUCHI_2LEVEL(ref nRuns, nDPS, ref ArrayTable);
                 }
                 else if (iMethod == 4)
                 {
-                    TaguchiDesign.TAGUCHI_3LEVEL(ref nRuns, nDPS, ref ArraryTable);
+                    TaguchiDesign.TAGUCHI_3LEVEL(ref nRuns, nDPS, ref ArrayTable);
                 }
                 return true;
             }
@@ -129,7 +129,7 @@ namespace IXRANEX.Managed.DAFUL.DOE
             IPNT[20] = 1;
             IPNT[21] = (IPNT[20] + IPNT[1] * IPNT[2]);
         }
-        private static void PLACKETT_BURMAN_2LEVEL(int[] IWK, int NRUN, int NCOL, int NDV, ref ArrayList ArraryTable)
+        private static void PLACKETT_BURMAN_2LEVEL(int[] IWK, int NRUN, int NCOL, int NDV, ref ArrayList ArrayTable)
         {
             int i, j;
 
@@ -170,11 +170,11 @@ namespace IXRANEX.Managed.DAFUL.DOE
             {
                 for (j = 0; j < NDV; j++)
                 {
-                    ArraryTable.Add(IWK[i * NCOL + j]);
+                    ArrayTable.Add(IWK[i * NCOL + j]);
                 }
             }
         }
-        private static void FULL_FACTORIAL(int[] IWK, int NRUN, int NCOL, int NDV, int NLEVEL, ref ArrayList ArraryTable)
+        private static void FULL_FACTORIAL(int[] IWK, int NRUN, int NCOL, int NDV, int NLEVEL, ref ArrayList ArrayTable)
         {
             int nLDIV = NLEVEL % 2;
 
@@ -226,11 +226,11 @@ namespace IXRANEX.Managed.DAFUL.DOE
             {
                 for (j = 0; j < NCOL; j++)
                 {
-                    ArraryTable.Add(IWK[i * NCOL + j]);
+                    ArrayTable.Add(IWK[i * NCOL + j]);
                 }
             }            
         }
-        private static void PARAMETER_STUDY(int[] IWK, int NRUN, int NCOL, int NDV, int NLEVEL, ref ArrayList ArraryTable)
+        private static void PARAMETER_STUDY(int[] IWK, int NRUN, int NCOL, int NDV, int NLEVEL, ref ArrayList ArrayTable)
         {
             int nLDIV = NLEVEL % 2;
             int ELDIV;
@@ -284,7 +284,7 @@ namespace IXRANEX.Managed.DAFUL.DOE
             {
                 for (j = 0; j < NCOL; j++)
                 {
-                    ArraryTable.Add(IWK[i * NCOL + j]);
+                    ArrayTable.Add(IWK[i * NCOL + j]);
                 }
             }
         }

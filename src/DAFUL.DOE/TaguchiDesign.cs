@@ -5,17 +5,17 @@ namespace IXRANEX.Managed.DAFUL.DOE
 {
     public class TaguchiDesign
     {
-        public static void TAGUCHI_2LEVEL(ref int nRuns, int nDPS, ref ArrayList ArraryTable)
+        public static void TAGUCHI_2LEVEL(ref int nRuns, int nDPS, ref ArrayList ArrayTable)
         {
-            TAGUCHI_ARRAY(2, ref nRuns, nDPS, ref ArraryTable);
+            TAGUCHI_ARRAY(2, ref nRuns, nDPS, ref ArrayTable);
         }
-        public static void TAGUCHI_3LEVEL(ref int nRuns, int nDPS, ref ArrayList ArraryTable)
+        public static void TAGUCHI_3LEVEL(ref int nRuns, int nDPS, ref ArrayList ArrayTable)
         {
-            TAGUCHI_ARRAY(3, ref nRuns, nDPS, ref ArraryTable);
+            TAGUCHI_ARRAY(3, ref nRuns, nDPS, ref ArrayTable);
         }
         // Standard array L(NLEVEL^NBASE): each basic column, then after it its sums with every
         // column before it, times 1 .. NLEVEL-1 (L4, L8, L16 ...; L9, L27, L81 ...).
-        private static void TAGUCHI_ARRAY(int NLEVEL, ref int NRUN, int NDV, ref ArrayList ArraryTable)
+        private static void TAGUCHI_ARRAY(int NLEVEL, ref int NRUN, int NDV, ref ArrayList ArrayTable)
         {
             int i, j, m, n;
             int NBASE = 2;
@@ -59,7 +59,7 @@ namespace IXRANEX.Managed.DAFUL.DOE
                         nDigits /= NLEVEL;
                     }
                     LI %= NLEVEL;
-                    ArraryTable.Add(NLEVEL == 2 ? 2 * LI - 1 : LI - 1);
+                    ArrayTable.Add(NLEVEL == 2 ? 2 * LI - 1 : LI - 1);
                 }
             }
         }
