@@ -14,7 +14,7 @@ namespace IXRANEX.Managed.DAFUL.DOE
                 int nSize = GetDesignArraySize(iMethod, nLevels, nDPS, ref lICOM[1], ref lICOM[2]);
                 int[] nTable = new int[nSize];
 
-                DOE02(ref lICOM, nWork);
+                SetWorkPointers(ref lICOM, nWork);
 
                 if (iMethod == 0)
                 {
@@ -62,7 +62,7 @@ namespace IXRANEX.Managed.DAFUL.DOE
                     while (nIFLG == 0)
                     {
                         nCols = nRuns - 1;
-                        DOE0A(ref nIFLG, nRuns, nCols, nDPS);
+                        CheckPlackettBurmanGenerator(ref nIFLG, nRuns, nCols, nDPS);
                         if (nIFLG == 0)
                         {
                             nRuns = nRuns + 4;
@@ -89,24 +89,24 @@ namespace IXRANEX.Managed.DAFUL.DOE
             }
             return nCols * nRuns + 1;
         }
-        private static void DOE0A(ref int IFLG, int nRUNs, int nCols, int nDPs)
+        private static void CheckPlackettBurmanGenerator(ref int IFLG, int nRUNs, int nCols, int nDPs)
         {
             int i, j, k;
-            int[] lHord = new int[nCols];
-            lHord[0] = 1;
+            int[] lGenerator = new int[nCols];
+            lGenerator[0] = 1;
             for (i = 1; i < nCols; i++)
             {
-                lHord[i] = -1;
+                lGenerator[i] = -1;
             }
             for (i = 0; i < nCols - 1; i++)
             {
                 k = (int)(Math.Pow(i, 2.0)) % nCols;
-                lHord[k] = 1;
+                lGenerator[k] = 1;
             }
             j = 0;
             for (i = 0; i < nCols; i++)
             {
-                if (lHord[i] == 1)
+                if (lGenerator[i] == 1)
                 {
                     j++;
                 }
@@ -115,11 +115,11 @@ namespace IXRANEX.Managed.DAFUL.DOE
             IFLG = 1;
             for (i = 0; i < nCols; i++)
             {
-                lHord[i] = 0;
+                lGenerator[i] = 0;
             }
             return;
         }
-        private static void DOE02(ref int[] IPNT, int IWMX)
+        private static void SetWorkPointers(ref int[] IPNT, int IWMX)
         {
             IPNT[0] = 1 + IPNT[1] * IPNT[2];
             if (IPNT[0] > IWMX)
