@@ -306,7 +306,7 @@ namespace IXRANEX.Managed.DAFUL.DOE
             Dictionary<DesignParameterInfo, List<int>> dicDesign = new
                 Dictionary<DesignParameterInfo, List<int>>();
 
-            int nMethod = lstDP.Count;
+            int nDPS = lstDP.Count;
             int iMethod = 0;
             switch (type)
             {
@@ -340,21 +340,21 @@ namespace IXRANEX.Managed.DAFUL.DOE
             if (type == DOEType.User_Define)
             {
                 nRuns = nRun;
-                nLevel = Convert.ToInt32(Math.Ceiling(Math.Pow(nRun, 1 / Convert.ToDouble(nMethod))));
+                nLevel = Convert.ToInt32(Math.Ceiling(Math.Pow(nRun, 1 / Convert.ToDouble(nDPS))));
             }
             else if (type == DOEType.Full_Factorial)
             {
-                nRuns = Convert.ToInt32(Math.Pow(nLevel, nMethod));
+                nRuns = Convert.ToInt32(Math.Pow(nLevel, nDPS));
             }
             else if (type == DOEType.Placket_Burman)
             {
-                nRuns = Convert.ToInt32(nLevel * nMethod);
+                nRuns = nLevel * nDPS;
             }
             else if (type == DOEType.Orthogonal_Array)
             {
-                nRuns = Convert.ToInt32(nMethod);
+                nRuns = nDPS;
             }
-            if (!DesignArrayMaker.GenerateDesignArray(iMethod, nLevel, nMethod, ref nRuns, ref aryTable))
+            if (!DesignArrayMaker.GenerateDesignArray(iMethod, nLevel, nDPS, ref nRuns, ref aryTable))
             {
                 return null;
             }
