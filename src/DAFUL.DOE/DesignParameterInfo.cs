@@ -208,7 +208,7 @@ namespace IXRANEX.Managed.DAFUL.DOE
                     {
                         obj = (Target as Reference).Prototype;
                     }
-                    if (arg.Reason == IXRANEX.Managed.NotifyReason.NameChanged ||
+                    if (arg.Reason == NotifyReason.NameChanged ||
                          (obj is DesignPoint && (obj as DesignPoint).IsDesignParam == false)
                         || (obj is DesignVariable && (obj as DesignVariable).IsDesignParam == false))
                     {
@@ -237,40 +237,40 @@ namespace IXRANEX.Managed.DAFUL.DOE
                 }                
             }
             int value = 0;
-            List<double> Values = new List<double>();
+            List<double> lstValues = new List<double>();
                         
             for(int n =0; n < case_format.Count; n++)
             {
                 if(case_format[n] == 0)
                 {
-                    Values.Add(Current);
+                    lstValues.Add(Current);
                     continue;
                 }
                 if (n == 0)
                 {
-                    Values.Add(Lower);
+                    lstValues.Add(Lower);
                 }
                 else if(n == case_format.Count - 1)
                 {
-                    Values.Add(Upper);
+                    lstValues.Add(Upper);
                 }
                 else if(1 == nLevel % 2)
                 {
                     if (case_format[n] < 0)
                     {
                         dLevelInterval = (Current - Lower) / nMin;
-                        Values.Add(Lower + dLevelInterval * value);
+                        lstValues.Add(Lower + dLevelInterval * value);
                     }
                     else
                     {
                         dLevelInterval = (Upper - Current) / nMax;
-                        Values.Add(Current + dLevelInterval * (value + 1 - nMax));
+                        lstValues.Add(Current + dLevelInterval * (value + 1 - nMax));
                     }
                 }
                 else
                 {
                     dLevelInterval = (Upper - Lower) / (nLevel - 1);
-                    Values.Add(Lower + dLevelInterval * value);
+                    lstValues.Add(Lower + dLevelInterval * value);
                 }
                 value++;
             }
@@ -278,7 +278,7 @@ namespace IXRANEX.Managed.DAFUL.DOE
             {
                 if(!dsc.IsInput)
                 {
-                    dsc.Value = Values[case_format.IndexOf(dsc.Case)];
+                    dsc.Value = lstValues[case_format.IndexOf(dsc.Case)];
                 }
             }
         }
