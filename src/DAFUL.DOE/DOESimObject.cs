@@ -4,7 +4,6 @@ using System.Linq;
 using System.Xml.Serialization;
 using IXRANEX.Managed;
 using IXRANEX.Managed.Collections;
-using IXRANEX.Managed.DAFUL.DOE;
 
 namespace IXRANEX.Managed.DAFUL.DOE
 {

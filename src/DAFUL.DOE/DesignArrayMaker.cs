@@ -232,7 +232,6 @@ namespace IXRANEX.Managed.DAFUL.DOE
         }
         private static void PARAMETER_STUDY(int[] IWK, int NRUN, int NCOL, int NDV, int NLEVEL, ref ArrayList ArrayTable)
         {
-            int nLDIV = NLEVEL % 2;
             int ELDIV;
             if (NLEVEL % 2 != 0)
             {
@@ -244,7 +243,6 @@ namespace IXRANEX.Managed.DAFUL.DOE
             }
             int i, j;
             ArrayList alLevel = new ArrayList();            
-            int NCIPNX = NRUN;
             int NLEVDX = NLEVEL;
             int NRIPNX = 0;
             if (ELDIV == 0)
@@ -254,7 +252,6 @@ namespace IXRANEX.Managed.DAFUL.DOE
                     IWK[i] = 0;
                 }
                 NRIPNX = NDV;
-                NCIPNX--;
                 NLEVDX--;                
             }
             int nLevel = -NLEVDX / 2;
