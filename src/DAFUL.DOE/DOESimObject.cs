@@ -335,9 +335,9 @@ namespace IXRANEX.Managed.DAFUL.DOE
         /// <returns>동일한 해석 타겟명을 가진 성능지표가 있다면 반환</returns>
 		public PerformanceIndexInfo FindPI(ObjectBase target)
 		{
-			foreach (PerformanceIndexInfo dpi in m_PerformaceIndexCollection)
-				if (dpi.Target == target)
-					return dpi;
+			foreach (PerformanceIndexInfo pi in m_PerformaceIndexCollection)
+				if (pi.Target == target)
+					return pi;
 
 			return null;
 		}
